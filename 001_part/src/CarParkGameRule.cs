@@ -401,8 +401,12 @@ public class CarParkGameRule : MonoBehaviour
             starBouns = (temp - Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars) * Main.Sington().GetNowLevelData(level).money;
             Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars = temp;
         }
-        // Unlocks the next level on every win. This assumes data for level+1 exists.
-        Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel + 1).isunlcok = true;
+        // Unlocks the next level on every win, when there is one: the last level has no next.
+        GameDataEditor.GDELevelDataData nextLevelData = Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel + 1);
+        if (nextLevelData != null)
+        {
+            nextLevelData.isunlcok = true;
+        }
 
         uiCtrl.SetWinInfo("x" + newStarNumber, "x" + Main.Sington().GetNowLevelData(level).money, starBouns, "x" + cashNumber.ToString(), "x" + cashRate.ToString(), nowCash);
 

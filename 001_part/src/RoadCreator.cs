@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The road of a level prefab.
+/// </summary>
+public class RoadCreator : MonoBehaviour
+{
+}

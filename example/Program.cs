@@ -80,7 +80,7 @@ public static class Program
     static GameObject[] AllObjects() => Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject).ToArray();
 
     /// <summary>The object of that name, an active one first.</summary>
-    static GameObject Find(string name)
+    public static GameObject Find(string name)
     {
         return AllObjects().Where(o => o.name == name).OrderBy(o => !o.activeInHierarchy).FirstOrDefault() ?? throw new ArgumentException("no object " + name);
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +18,7 @@ public abstract class SceneTest : IDisposable
         LevelScene.Start(level, money, free, beforeFirstFrame);
     }
 
-    protected static GameObject Find(string name) => Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject).First(o => o.name == name);
+    protected static GameObject Find(string name) => Program.Find(name);
 
     protected static bool Shown(string name) => Find(name).activeInHierarchy;
 

@@ -96,6 +96,8 @@ namespace UnityEngine
         public static float Clamp01(float value) => Math.Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0, length);
+        /// <summary>The shortest turn from one angle to another, in -180..180 degrees.</summary>
+        public static float DeltaAngle(float current, float target) => Repeat(target - current + 180, 360) - 180;
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {

@@ -46,6 +46,7 @@ public class JobTests : SceneTest
     {
         Begin();
         NotificationCenter.DefaultCenter.PostNotification(null, "OutSide");
+        NotificationCenter.DefaultCenter.PostNotification(null, "MissionComplete");
         Assert.Equal(1, Rule.nowCameraIndex);
         Assert.False(Bike.canControl);
         Assert.Equal(0.5f, Time.timeScale);
@@ -55,6 +56,7 @@ public class JobTests : SceneTest
         Assert.False(Shown("Rider"));
         Host.Run(2.2f);
         Assert.True(Shown("Fail"));
+        Assert.False(Shown("win"));
         Assert.Equal(0, Time.timeScale);
     }
 
@@ -66,8 +68,10 @@ public class JobTests : SceneTest
         Rule.AddCash(50);
         Host.Run(1.1f);
         NotificationCenter.DefaultCenter.PostNotification(null, "MissionComplete");
+        NotificationCenter.DefaultCenter.PostNotification(null, "OutSide");
         Assert.False(Bike.canControl);
         Assert.Equal("LevelComplete", MasterAudio.lastSound);
+        Assert.Equal(1, Time.timeScale);
         Host.Run(2.1f);
         Assert.True(Shown("win"));
         Assert.True(Shown("Star2"));
@@ -282,6 +286,7 @@ public class JobTests : SceneTest
         Host.Frame();
         Assert.InRange(Mathf.Repeat(airscrew.localEulerAngles.z - before, 360), 39, 41);
         Host.Run(1);
+        Assert.True(helicopter.transform.up.y > 0.99999f);
         Assert.True(helicopter.transform.position.y > 5);
         Assert.True(helicopter.rigibody.velocity.magnitude <= helicopter.maxSpeed + 1e-3f);
         Assert.NotEqual(0, helicopter.body.localPosition.y);

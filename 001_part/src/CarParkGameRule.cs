@@ -237,7 +237,8 @@ public class CarParkGameRule : MonoBehaviour
 
     void OutSide(NotificationCenter.Notification note)
     {
-        if (!isFail)
+        // A crash after a win is ignored, as the time-out is.
+        if (!isFail && !iswin)
         {
             // Leaves the first-person view before the crash so the crash is seen from outside.
             // This must run while canControl is still true, because CameraNextChange returns early
@@ -316,6 +317,11 @@ public class CarParkGameRule : MonoBehaviour
 
     void MissionComplete(NotificationCenter.Notification note)
     {
+        // A finish reached after a time-out or a crash is ignored: the run has already failed.
+        if (isFail)
+        {
+            return;
+        }
         // Set before the delay so Update stops the clock and cannot report a time-out during the
         // win sequence.
         iswin = true;

@@ -100,9 +100,9 @@ public class Helicopter : MonoBehaviour
             rigibody.AddForce(transform.right * UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("Horizontal") * sideAcceleration, ForceMode.Acceleration);
             rigibody.AddForce(transform.forward * UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("Vertical") * forwardAcceleration, ForceMode.Acceleration);
             rigibody.AddTorque(new Vector3(0, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("LeftHorizontal") * 1, 0), ForceMode.Acceleration);
-            // Subtracting 180 maps each Euler angle from 0..360 to -180..180, so the sign of the
-            // result picks the torque direction.
-            Vector3 temp = transform.eulerAngles - Vector3.one * 180;
+            // DeltaAngle turns each Euler angle from 0..360 into the signed turn back to level, in
+            // -180..180, so the torque grows with the tilt, turns the craft back, and is zero when level.
+            Vector3 temp = new Vector3(Mathf.DeltaAngle(transform.eulerAngles.x, 0), 0, Mathf.DeltaAngle(transform.eulerAngles.z, 0));
             if (temp.z > 0)
             {
                 rigibody.AddTorque(transform.forward * temp.z * stableValue, ForceMode.VelocityChange);

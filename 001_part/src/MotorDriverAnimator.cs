@@ -239,8 +239,8 @@ public class MotorDriverAnimator : MonoBehaviour {
                     // The right foot trails the left by leftAndRightFootPercentOffset, which is
                     // half a loop by default, so the feet move in opposite phase. Repeat wraps the
                     // value into 0..1. For example, with the left foot at 0.1 and a step of 0.05,
-                    // the right foot is Repeat(0.1-0.05-0.5, 1) = 0.55.
-                    rightFootTargetTfPosition = Mathf.Repeat(leftFootTargetTfPosition - tempSplineTfMoveSpeed - leftAndRightFootPercentOffset, 1);
+                    // the left target is 0.05 and the right foot is Repeat(0.05-0.5, 1) = 0.55.
+                    rightFootTargetTfPosition = Mathf.Repeat(leftFootTargetTfPosition - leftAndRightFootPercentOffset, 1);
                     UpdateFootPosition(leftFootTargetTfPosition, rightFootTargetTfPosition);
                 }
                 else

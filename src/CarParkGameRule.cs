@@ -359,9 +359,9 @@ public class CarParkGameRule : MonoBehaviour
         UITween.SetTweenHide("Star2");
         UITween.SetTweenHide("Star3");
 
-        // temp counts stars earned, from 0 to 3. Each star reached adds 0.3 seconds before the
+        // stars counts the stars earned, from 0 to 3. Each star reached adds 0.3 seconds before the
         // closing buttons appear.
-        int temp = 0;
+        int stars = 0;
 
         float delayTime = 1.0f;
 
@@ -371,28 +371,27 @@ public class CarParkGameRule : MonoBehaviour
         {
             delayTime += .3f;
             UITween.ShowTween("Star1");
-            temp++;
+            stars++;
         }
         if (nowScore >= s2Time)
         {
             UITween.ShowTween("Star2");
             delayTime += .3f;
-            temp++;
+            stars++;
         }
         if (nowScore >= s3Time)
         {
             UITween.ShowTween("Star3");
             delayTime += .3f;
-            temp++;
+            stars++;
         }
         int starBouns = 0;
         int newStarNumber = 0;
         // The cup animation plays only for all three stars, and it pushes the buttons back another
         // 0.5 seconds.
-        if (temp == 3)
+        if (stars == 3)
         {
-            float _dTime = delayTime;
-            DOVirtual.DelayedCall(_dTime, () =>
+            DOVirtual.DelayedCall(delayTime, () =>
             {
                 PlayGetCupAnim();
             }); 
@@ -401,11 +400,11 @@ public class CarParkGameRule : MonoBehaviour
 
         // Only stars beyond the stored best pay out. For example, a best of 1, a new result of 3
         // and a level value of 100 give 2 × 100 = 200.
-        if (temp > Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars)
+        if (stars > Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars)
         {
-            newStarNumber = temp - Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars;
-            starBouns = (temp - Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars) * Main.Sington().GetNowLevelData(level).money;
-            Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars = temp;
+            newStarNumber = stars - Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars;
+            starBouns = (stars - Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars) * Main.Sington().GetNowLevelData(level).money;
+            Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel).nowStars = stars;
         }
         // Unlocks the next level on every win, when there is one: the last level has no next.
         GameDataEditor.GDELevelDataData nextLevelData = Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel + 1);
@@ -545,8 +544,8 @@ public class CarParkGameRule : MonoBehaviour
     public void OnNextLevel()
     {
         // A missing next level sends the player back to the cover scene instead of the garage.
-        GameDataEditor.GDELevelDataData temp = Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel + 1);
-        if (temp == null)
+        GameDataEditor.GDELevelDataData nextLevelData = Main.Sington().GetNowLevelData(Main.Sington().GetUserData().nowlevel + 1);
+        if (nextLevelData == null)
         {
             Loading.LoadScene("Cover");
         }

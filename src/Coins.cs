@@ -66,28 +66,28 @@ public class Coins : MonoBehaviour
 
     public static string ToSeparatedNumber(string targetString, int targetSeparatedCount = 3, string targetSeparatedString = ",")
     {
-        string temp = targetString;
-        int temporary = 0;
+        string result = targetString;
+        int digitCount = 0;
         // Digits are grouped only to the left of the last ".". With no ".", the whole string is
         // grouped.
-        int index01 = targetString.LastIndexOf(".");
-        if(index01 == -1)
+        int pointIndex = targetString.LastIndexOf(".");
+        if(pointIndex == -1)
         {
-            index01 = targetString.Length;
+            pointIndex = targetString.Length;
         }
-        for (int i = index01 - 1; i >= 0; i--)
+        for (int i = pointIndex - 1; i >= 0; i--)
         {
-            temporary++;
+            digitCount++;
             // Insertion goes from right to left, so earlier indexes stay valid. i != 0 stops a
             // leading comma: "1234567" becomes "1,234,567" and "123" stays "123".
-            if (temporary % targetSeparatedCount == 0 && temporary != 0 && i != 0)
+            if (digitCount % targetSeparatedCount == 0 && digitCount != 0 && i != 0)
             {
-                Debug.Log("temp : " + temporary.ToString() + " Index : " + i.ToString());
-                temp = temp.Insert(i, targetSeparatedString);
+                Debug.Log("temp : " + digitCount.ToString() + " Index : " + i.ToString());
+                result = result.Insert(i, targetSeparatedString);
             }
         }
         Debug.Log("OldCount");
 
-        return temp;
+        return result;
     }
 }

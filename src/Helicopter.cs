@@ -102,22 +102,22 @@ public class Helicopter : MonoBehaviour
             rigibody.AddTorque(new Vector3(0, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("LeftHorizontal") * 1, 0), ForceMode.Acceleration);
             // DeltaAngle turns each Euler angle from 0..360 into the signed turn back to level, in
             // -180..180, so the torque grows with the tilt, turns the craft back, and is zero when level.
-            Vector3 temp = new Vector3(Mathf.DeltaAngle(transform.eulerAngles.x, 0), 0, Mathf.DeltaAngle(transform.eulerAngles.z, 0));
-            if (temp.z > 0)
+            Vector3 tilt = new Vector3(Mathf.DeltaAngle(transform.eulerAngles.x, 0), 0, Mathf.DeltaAngle(transform.eulerAngles.z, 0));
+            if (tilt.z > 0)
             {
-                rigibody.AddTorque(transform.forward * temp.z * stableValue, ForceMode.VelocityChange);
+                rigibody.AddTorque(transform.forward * tilt.z * stableValue, ForceMode.VelocityChange);
             }
-            if (temp.z < 0)
+            if (tilt.z < 0)
             {
-                rigibody.AddTorque(transform.forward * temp.z * stableValue, ForceMode.VelocityChange);
+                rigibody.AddTorque(transform.forward * tilt.z * stableValue, ForceMode.VelocityChange);
             }
-            if (temp.x > 0)
+            if (tilt.x > 0)
             {
-                rigibody.AddTorque(transform.right * temp.x * stableValue, ForceMode.VelocityChange);
+                rigibody.AddTorque(transform.right * tilt.x * stableValue, ForceMode.VelocityChange);
             }
-            if (temp.x < 0)
+            if (tilt.x < 0)
             {
-                rigibody.AddTorque(transform.right * temp.x * stableValue, ForceMode.VelocityChange);
+                rigibody.AddTorque(transform.right * tilt.x * stableValue, ForceMode.VelocityChange);
             }
             // Speed is capped by rescaling the velocity and keeping its direction.
             if (rigibody.velocity.magnitude > maxSpeed)

@@ -507,9 +507,9 @@ public class MotorDriverAnimator : MonoBehaviour {
         inDeathState = true;
     }
 
-    public void SetPassagerIkControlWeight(float targetHeigh)
+    public void SetPassagerIkControlWeight(float targetWeight)
     {
-        passagerAnimatorIKControl.SetIkControlWeight(targetHeigh);
+        passagerAnimatorIKControl.SetIkControlWeight(targetWeight);
     }
 
 

@@ -6,7 +6,7 @@ using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 /// <summary>
-/// One test a job of ../shared/jobs.md, in its order, through the example's scene.
+/// One test a job the game does, through the example's scene.
 /// </summary>
 public class JobTests : SceneTest
 {
